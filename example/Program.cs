@@ -33,5 +33,5 @@ while ((line = System.Console.ReadLine()) != null)
 	}
 	camera.UpdateCamera(0.02f);
 	gave ??= MessageHud.instance.m_lastText?.Replace("\n", " ");
-	System.Console.WriteLine($"{(FirstPerson.Patches.FirstPerson.isFirstPerson ? "first" : "third")} person, fov {camera.m_camera.fieldOfView}, camera {camera.transform.position} facing {camera.transform.forward}, distance {camera.m_distance}, head {player.m_head.localScale}{(gave == null ? "" : " | " + gave)}");
+	System.Console.WriteLine($"{(FirstPerson.Patches.FirstPerson.isFirstPerson ? "first" : "third")} person, fov {camera.m_fov}, camera {camera.transform.position} facing {camera.transform.forward}, distance {camera.m_distance}, head {player.m_head.localScale}{(gave == null ? "" : " | " + gave)}");
 }
