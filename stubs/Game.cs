@@ -45,7 +45,6 @@ public class GameCamera : MonoBehaviour
 
 	private void Awake() { }
 
-	// Plain: the plug-in's postfix does the frame's work.
 	public void UpdateCamera(float dt) { }
 
 	// Free-fly rises one unit a second.

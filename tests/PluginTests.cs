@@ -68,6 +68,9 @@ public class PluginTests
 		Assert.Equal(6f, camera.m_maxDistance);
 		Assert.Equal(65f, camera.m_skyCamera.fieldOfView);
 		Assert.Equal(1f, player.m_head.localScale.y);
+		Player.m_localPlayer = null;
+		Frame(KeyCode.F6);
+		Assert.False(Patch.isFirstPerson);
 	}
 
 	[Fact]

@@ -93,9 +93,8 @@ namespace FirstPerson.Patches
 					return;
 				}
 				Player localPlayer = Player.m_localPlayer;
-				// The toggle assumes a local player exists. With none, setting the head scale
-				// would fail.
-				if (Input.GetKeyDown(Main.toggleKey.Value))
+				// The toggle needs a local player, whose head it scales.
+				if (localPlayer && Input.GetKeyDown(Main.toggleKey.Value))
 				{
 					isFirstPerson = !isFirstPerson;
 
