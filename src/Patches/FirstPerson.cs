@@ -61,7 +61,7 @@ namespace FirstPerson.Patches
 
 		//edit camera defaults
 		[HarmonyPatch(typeof(GameCamera), "Awake")]
-		public static class EditDefautls
+		public static class EditDefaults
 		{
 			/// <summary>
 			/// Stores the camera's own limits so that leaving first person can restore them.
