@@ -167,8 +167,8 @@ namespace FirstPerson.Patches
 								// Example: axis 0.1 × sens 10 moves it 1 unit closer. The clamp
 								// below allows 0 here, not the saved minimum.
 								__instance.m_distance -= axis * __instance.m_zoomSens;
-								float num2 = (localPlayer.GetControlledShip() != null) ? __instance.m_maxDistanceBoat : __instance.m_maxDistance;
-								__instance.m_distance = Mathf.Clamp(__instance.m_distance, 0f, num2);
+								float maxDistance = (localPlayer.GetControlledShip() != null) ? __instance.m_maxDistanceBoat : __instance.m_maxDistance;
+								__instance.m_distance = Mathf.Clamp(__instance.m_distance, 0f, maxDistance);
 							}
 						}
 					}
