@@ -105,7 +105,7 @@ namespace FirstPerson.Patches
 						// Saved only when entering first person, so leaving restores the offsets
 						// from the most recent switch.
 						old_fps = __instance.m_fpsOffset;
-						__instance.m_3rdOffset = new Vector3(0f, 0f, 0f);
+						__instance.m_3rdOffset = Vector3.zero;
 						__instance.m_fpsOffset = Vector3.zero;
 						__instance.m_minDistance = 0f;
 						__instance.m_maxDistance = 0f;
